@@ -1,0 +1,99 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using DomainModel.Launcher.Acesso;
+using System.Threading;
+
+namespace ApplicationService.Launcher.WinApi
+{
+    public class ProcessControl
+    {
+        private App _app;
+        private Process _process;
+        private string _path;
+        public int ExitCode;
+        public string ErrorMsg;
+        private Thread _watcher;
+        public bool Running;
+
+        public ProcessControl(App app, string path)
+        {
+            _path = path;
+            _app = app;
+            Running = false;
+            _watcher = new Thread(() => Watcher(app));
+        }
+
+        public virtual void StartProcess(string arguments)
+        {
+            // A null Local is treated as empty, so the executable is looked for directly under the
+            // install folder.
+            string app = Path.Combine(_path, _app.Local ?? "", _app.Executable);
+            if (!File.Exists(app))
+            {
+                ErrorMsg = "Aplicação não encontrada!";
+                return;
+            }
+
+            if (_process != null)
+            {
+                if (_process.ProcessName == _app.Process)
+                {
+                    _process.Close();
+                    _process.WaitForExit(60);
+                }
+            }
+
+            _process = new Process
+                           {
+                               StartInfo =
+                                   {
+                                       FileName = app
+                                   }
+                           };
+            if (arguments != null) _process.StartInfo.Arguments = arguments;
+            try
+            {
+                _process.Start();
+            }
+            catch
+            {
+                // A start failure leaves ErrorMsg as it was; only Running reports it.
+                Running = false;
+                return;
+            }
+            // Polls every 100 ms until the program shows a main window or exits, so this call
+            // blocks the caller until one of the two happens.
+            while (_process.MainWindowHandle == IntPtr.Zero && !_process.HasExited)
+                Thread.Sleep(100);
+            if (_process.HasExited)
+            {
+                Running = false;
+                ErrorMsg = "Processo não pode ser iniciado!" + Environment.NewLine +
+                           " Código de Erro: " + _process.ExitCode;
+            }
+            else Running = true;
+        }
+
+        public void StartWatch()
+        {
+            if (_process != null)
+            {
+                _watcher.Start();
+                // Blocks the calling thread until the process exits. The watcher thread is created
+                // once in the constructor, so a second call throws ThreadStateException.
+                _watcher.Join();
+                // Read only after the watcher returns, when the process has exited and ExitCode is
+                // available.
+                ExitCode = _process.ExitCode;
+            }
+        }
+
+        private void Watcher(App app)
+        {
+            if (_process == null) return;
+            while (!_process.HasExited)
+                Thread.Sleep(100);
+        }
+    }
+}
