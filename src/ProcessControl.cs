@@ -35,11 +35,11 @@ namespace ApplicationService.Launcher.WinApi
                 return;
             }
 
-            if (_process != null)
+            if (_process != null && !_process.HasExited)
             {
                 if (_process.ProcessName == _app.Process)
                 {
-                    _process.Close();
+                    _process.CloseMainWindow();
                     _process.WaitForExit(60);
                 }
             }

@@ -57,4 +57,13 @@ public class ProcessControlTests
         Assert.False(control.Running);
         Assert.Equal("antes", control.ErrorMsg);
     }
+
+    [Fact]
+    public void StartProcessAgainOnSameControl()
+    {
+        var control = new ProcessControl(new App { Local = "bin", Executable = "app.sh" }, Install("bin"));
+        control.StartProcess("1");
+        control.StartProcess("2");
+        Assert.Equal(Failed(2), control.ErrorMsg);
+    }
 }
