@@ -9,9 +9,9 @@ public class ProcessControlTests
     private static string Install(string local, bool executable = true)
     {
         var root = Directory.CreateTempSubdirectory().FullName;
-        var dir = Directory.CreateDirectory(Path.Combine(root, local)).FullName;
-        File.WriteAllText(Path.Combine(dir, "app.sh"), "#!/bin/sh\nexit $1\n");
-        if (executable) File.SetUnixFileMode(Path.Combine(dir, "app.sh"), UnixFileMode.UserRead | UnixFileMode.UserExecute);
+        var script = Path.Combine(Directory.CreateDirectory(Path.Combine(root, local)).FullName, "app.sh");
+        File.WriteAllText(script, "#!/bin/sh\nexit $1\n");
+        if (executable) File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserExecute);
         return root;
     }
 
