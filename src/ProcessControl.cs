@@ -58,8 +58,10 @@ namespace ApplicationService.Launcher.WinApi
             }
             catch
             {
-                // A start failure leaves ErrorMsg as it was; only Running reports it.
+                // A start failure drops the unstarted process, so a later StartWatch does nothing.
                 Running = false;
+                ErrorMsg = "Processo não pode ser iniciado!";
+                _process = null;
                 return;
             }
             // Polls every 100 ms until the program shows a main window or exits, so this call
@@ -79,9 +81,10 @@ namespace ApplicationService.Launcher.WinApi
         {
             if (_process != null)
             {
+                // A thread starts only once, so each call watches with a new one.
+                _watcher = new Thread(() => Watcher(_app));
                 _watcher.Start();
-                // Blocks the calling thread until the process exits. The watcher thread is created
-                // once in the constructor, so a second call throws ThreadStateException.
+                // Blocks the calling thread until the process exits.
                 _watcher.Join();
                 // Read only after the watcher returns, when the process has exited and ExitCode is
                 // available.

@@ -34,6 +34,10 @@ public class ProcessControlTests
         control.StartProcess("5");
         control.StartWatch();
         Assert.Equal(5, control.ExitCode);
+
+        control.StartProcess("6");
+        control.StartWatch();
+        Assert.Equal(6, control.ExitCode);
     }
 
     [Fact]
@@ -49,13 +53,13 @@ public class ProcessControlTests
     }
 
     [Fact]
-    public void StartFailureLeavesErrorMsg()
+    public void StartFailureReportsErrorMsg()
     {
         var control = new ProcessControl(new App { Local = "bin", Executable = "app.sh" }, Install("bin", false));
         control.ErrorMsg = "antes";
         control.StartProcess("1");
         Assert.False(control.Running);
-        Assert.Equal("antes", control.ErrorMsg);
+        Assert.Equal("Processo não pode ser iniciado!", control.ErrorMsg);
     }
 
     [Fact]
