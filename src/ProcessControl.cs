@@ -81,11 +81,11 @@ namespace ApplicationService.Launcher.WinApi
         {
             if (_process != null)
             {
-                // A thread starts only once, so each call watches with a new one.
-                _watcher = new Thread(() => Watcher(_app));
                 _watcher.Start();
                 // Blocks the calling thread until the process exits.
                 _watcher.Join();
+                // A thread starts only once, so the next call watches with a new one.
+                _watcher = new Thread(() => Watcher(_app));
                 // Read only after the watcher returns, when the process has exited and ExitCode is
                 // available.
                 ExitCode = _process.ExitCode;
