@@ -28,8 +28,8 @@ namespace ApplicationService.Launcher.WinApi
         {
             // A null Local is treated as empty, so the executable is looked for directly under the
             // install folder.
-            string app = Path.Combine(_path, _app.Local ?? "", _app.Executable);
-            if (!File.Exists(app))
+            string appPath = Path.Combine(_path, _app.Local ?? "", _app.Executable);
+            if (!File.Exists(appPath))
             {
                 ErrorMsg = "Aplicação não encontrada!";
                 return;
@@ -48,7 +48,7 @@ namespace ApplicationService.Launcher.WinApi
                            {
                                StartInfo =
                                    {
-                                       FileName = app
+                                       FileName = appPath
                                    }
                            };
             if (arguments != null) _process.StartInfo.Arguments = arguments;
